@@ -1,0 +1,16 @@
+namespace Cocos2d
+{
+    class Show : InstantAction
+    {
+        public Show()
+        {
+        }
+
+        public override void Start()
+        {
+            base.Start();
+            // Runs in Start after the base, so Target is set when it is used.
+            Target.Visible = true;
+        }
+    }
+}
