@@ -1,13 +1,6 @@
 namespace Cocos2d
 {
     using System.Windows.Forms;
-    using Cocos2d.AutoRelease;
-
-    enum MenuAlignment
-    {
-        Horizontal,
-        Vertical
-    }
 
     /// <summary>
     /// Layer that routes mouse input to its MenuItemImage children and activates an item on press
@@ -71,12 +64,20 @@ namespace Cocos2d
         public static CocosMenu InitWithItems(params MenuItemImage[] items)
         {
             CocosMenu cocosmenu = new CocosMenu();
+            cocosmenu.AddItems(items);
+            return cocosmenu;
+        }
+
+        /// <summary>
+        /// Adds the items in order and lays them out.
+        /// </summary>
+        protected void AddItems(params MenuItemImage[] items)
+        {
             foreach (var item in items)
             {
-                cocosmenu.AddChild(item);
+                AddChild(item);
             }
-            cocosmenu.AlignMenuItems();
-            return cocosmenu;
+            AlignMenuItems();
         }
 
         public void AlignMenuItems()

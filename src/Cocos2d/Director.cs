@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using hsslib;
-
 namespace Cocos2d
 {
     /// <summary>

@@ -1,11 +1,7 @@
 using System;
-using Cocos2d.AutoRelease;
 
 namespace Cocos2d
 {
-    delegate void MenuItemSelecthandler();
-    delegate void MenuItemUnSelecthandler();
-
     /// <summary>
     /// Menu entry drawn from three sprites and firing handlers on select or unselect.
     /// </summary>

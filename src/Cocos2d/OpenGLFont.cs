@@ -46,7 +46,7 @@ namespace Cocos2d
 
         static OpenGLFont()
         {
-            myTempBitmap = new Bitmap(1, 1,PixelFormat.Format16bppRgb565);
+            myTempBitmap = new Bitmap(1, 1,PixelFormat.Format32bppRgb);
             myTempGraphics = Graphics.FromImage(myTempBitmap);
             myCharactersOfInterest = string.Empty;
             
@@ -99,7 +99,7 @@ namespace Cocos2d
             float squareDim = mySquareDim;
 
             using (Bitmap bitmap = new Bitmap(mySquareDim,
-                    mySquareDim, PixelFormat.Format16bppRgb565))
+                    mySquareDim, PixelFormat.Format32bppRgb))
             {
                 using (Graphics graphics = Graphics.FromImage(bitmap))
                 {
@@ -141,27 +141,26 @@ namespace Cocos2d
 
                 BitmapData data = bitmap.LockBits(new Rectangle(0, 0,
                     bitmap.Width, bitmap.Height),
-                        ImageLockMode.ReadOnly,
-                        PixelFormat.Format16bppRgb565);
+                        System.Drawing.Imaging.ImageLockMode.ReadOnly,
+                        PixelFormat.Format32bppRgb);
 
                 for (int y = 0; y < bitmap.Height; y++)
                 {
                     unsafe
                     {
                         // Each row starts at Stride bytes from the previous one, which can exceed
-                        // Width * 2.
-                        short* pixelPtr = (short*)(void*)((long)data.Scan0 +
+                        // Width * 4.
+                        int* pixelPtr = (int*)(void*)((long)data.Scan0 +
                                     data.Stride * y);
 
                         for (int x = 0; x < bitmap.Width; x++)
                         {
-                            short w = *(pixelPtr + x);
+                            int w = *(pixelPtr + x);
 
-                            // Each 5- or 6-bit channel is shifted up to 8 bits; white becomes 248,
-                            // 252, 248 and averages to 249.
-                            byte blue = (byte)((w & 0x1f) << 3);
-                            byte green = (byte)(((w >> 5) & 0x3f) << 2);
-                            byte red = (byte)(((w >> 11) & 0x1f) << 3);
+                            // Blue, green and red are the low three bytes; white averages to 255.
+                            byte blue = (byte)(w & 0xff);
+                            byte green = (byte)((w >> 8) & 0xff);
+                            byte red = (byte)((w >> 16) & 0xff);
                             // Brightness becomes alpha, so the white text turns into coverage that
                             // can be tinted when drawn.
                             byte lum = (byte)((red + blue + green) / 3);

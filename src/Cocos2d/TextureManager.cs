@@ -19,9 +19,9 @@ namespace Cocos2d
 
         TextureManager()
         {
-            // CodeBase is a URI-style path of the executing assembly. Files load relative to its
-            // folder.
-            string assemPath = Assembly.GetExecutingAssembly().GetName().CodeBase;
+            // CodeBase is a URI-style path of the executing assembly, turned into a plain path.
+            // Files load relative to its folder.
+            string assemPath = new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath;
             texBasePath = Path.GetDirectoryName(assemPath) + "\\";
         }
 
