@@ -180,6 +180,65 @@ namespace FlightCommander.Tests
         }
 
         /// <summary>
+        /// Whether HSSManager's speaker is playing the sound file of that name.
+        /// </summary>
+        public static bool Playing(string soundFile)
+        {
+            foreach (hssNET.Sound sound in HSSManager.Instance.Speaker.PlayingSounds)
+            {
+                if (sound.FileName.EndsWith(soundFile)) return true;
+            }
+            return false;
+        }
+
+        // Centres of the main menu's entries and of the level select's controls, from their
+        // rectangles around the window's centre, in GL coordinates.
+        public static readonly PointF MenuHighScore = new PointF(285, 666);
+        public static readonly PointF MenuTutorial = new PointF(206, 597);
+        public static readonly PointF MenuResume = new PointF(124, 502);
+        public static readonly PointF MenuStart = new PointF(95, 283);
+        public static readonly PointF MenuQuit = new PointF(451, 106);
+        public static readonly PointF LevelBack = new PointF(68, 271);
+        public static readonly PointF LevelStart = new PointF(169, 219);
+        public static readonly PointF LevelMap = new PointF(289, 514);
+        public static readonly PointF LevelEmergency = new PointF(457, 104);
+        public static readonly PointF LevelAirJam = new PointF(387, 104);
+        public static readonly PointF LevelLifeUp = new PointF(325, 96);
+        public static readonly PointF LevelLifeDown = new PointF(245, 96);
+        // The pause and speed buttons and the overlays' two buttons (first, second).
+        public static readonly PointF PauseButton = new PointF(43, 44);
+        public static readonly PointF SpeedButton = new PointF(43, 764);
+        public static readonly PointF OverlayFirst = new PointF(288, 480);
+        public static readonly PointF OverlaySecond = new PointF(336, 480);
+
+        public static void Tap(PointF point)
+        {
+            Tap(point.X, point.Y);
+        }
+
+        /// <summary>
+        /// From a fresh main menu through the level select, with these settings, to a running
+        /// game, before its first plane.
+        /// </summary>
+        public static void NewGame(int lives = 1, bool airJam = false, bool emergency = false, bool dustMap = false)
+        {
+            Menu();
+            Tap(MenuStart);
+            if (dustMap)
+            {
+                // The map answers once the opening shuffle is over.
+                Run(4);
+                Tap(LevelMap);
+                Run(1);
+            }
+            if (airJam) Tap(LevelAirJam);
+            if (emergency) Tap(LevelEmergency);
+            for (int i = 1; i < lives; i++) Tap(LevelLifeUp);
+            Tap(LevelStart);
+            Frames(1);
+        }
+
+        /// <summary>
         /// The last frame drawn, read back from GL; x and y in the window's GL coordinates.
         /// </summary>
         public static Color Pixel(int x, int y)
@@ -187,6 +246,67 @@ namespace FlightCommander.Tests
             byte[] rgba = new byte[4];
             glReadPixels(x, y, 1, 1, 0x1908, 0x1401, rgba);
             return Color.FromArgb(rgba[0], rgba[1], rgba[2]);
+        }
+
+        /// <summary>
+        /// Ends the running game with this score: the next tick finds no lives left.
+        /// </summary>
+        public static void GameOver(int score)
+        {
+            GameEngine.Instance.GameLevelData.gameScore = score;
+            GameEngine.Instance.GameLevelData.gameLife = 0;
+            Frames(2);
+            Assert.Equal(eGameState.Over, GameEngine.Instance.GameState);
+        }
+
+        /// <summary>
+        /// Where the name keyboard's key for the letter is, in GL coordinates: three columns of
+        /// 47-point keys beside the window's centre (rows of the landscape keyboard).
+        /// </summary>
+        public static PointF Key(char letter)
+        {
+            string[] rows = { "POIUYTREWQ", "LKJHGFDSA", "MNBVCXZ" };
+            float[] x = { 278, 227, 182 }, y = { 178, 205, 293 };
+            for (int row = 0; row < 3; row++)
+            {
+                int d = rows[row].IndexOf(letter);
+                if (d >= 0) return new PointF(x[row], y[row] + 47 * d);
+            }
+            throw new ArgumentException("no key " + letter);
+        }
+
+        public static readonly PointF KeyBack = new PointF(175, 226);
+        public static readonly PointF KeyOk = new PointF(112, 404);
+
+        /// <summary>
+        /// How many pixels of the last frame pass the test, in an area of the text canvas (the
+        /// landscape view: x along the window's height from the top, y from its right edge).
+        /// </summary>
+        public static int CountPixels(RectangleF canvas, Func<Color, bool> test)
+        {
+            int x = 480 - (int)canvas.Bottom, y = 800 - (int)canvas.Right;
+            int width = (int)canvas.Height, height = (int)canvas.Width;
+            byte[] rgba = new byte[width * height * 4];
+            glReadPixels(x, y, width, height, 0x1908, 0x1401, rgba);
+            int count = 0;
+            for (int i = 0; i < rgba.Length; i += 4)
+            {
+                if (test(Color.FromArgb(rgba[i], rgba[i + 1], rgba[i + 2]))) count++;
+            }
+            return count;
+        }
+
+        /// <summary>
+        /// Pixels of white text; no art is pure white.
+        /// </summary>
+        public static int WhiteText(RectangleF canvas)
+        {
+            return CountPixels(canvas, c => c.R >= 250 && c.G >= 250 && c.B >= 250);
+        }
+
+        public static int YellowText(RectangleF canvas)
+        {
+            return CountPixels(canvas, c => c.R >= 250 && c.G >= 250 && c.B <= 60);
         }
 
         public static Bitmap Screenshot()
