@@ -57,8 +57,8 @@ namespace FlightCommander.Tests
 
         /// <summary>
         /// A fresh main menu. The first call attaches the Director and runs a Scene holding a
-        /// StartLayer, as GameForm's Load handler does; later calls leave a game the way the game
-        /// does, or replace the menu's scene.
+        /// StartLayer, as GameForm's Load handler does; later calls leave a game as a player does,
+        /// or replace the menu's scene.
         /// </summary>
         public static StartLayer Menu()
         {
@@ -76,9 +76,17 @@ namespace FlightCommander.Tests
                 first.AddChild(new StartLayer());
                 Director.Instance.Run(first);
             }
-            else if (GameLayer.Instance.Parent != null && GameLayer.Instance.IsRunning)
+            else if (GameLayer.Instance.IsRunning)
             {
-                GameLayer.Instance.QuitToMainMenu();
+                // Leave the game the way a player does: through the name entry and the table,
+                // then the game-over or pause overlay's main-menu button.
+                if (MessageRender.Instance.RenderState == eRenderState.eInputName) Tap(KeyOk);
+                if (MessageRender.Instance.RenderState == eRenderState.eTopScore) Tap(240, 400);
+                if (GameEngine.Instance.GameState != eGameState.Over && !GameEngine.Instance.IsPauseGame)
+                {
+                    Tap(PauseButton);
+                }
+                Tap(OverlaySecond);
             }
             else
             {
@@ -246,6 +254,30 @@ namespace FlightCommander.Tests
             byte[] rgba = new byte[4];
             glReadPixels(x, y, 1, 1, 0x1908, 0x1401, rgba);
             return Color.FromArgb(rgba[0], rgba[1], rgba[2]);
+        }
+
+        /// <summary>
+        /// A plane made by PlaneManager and put on the map as an arrival is, already flying at
+        /// this place and heading.
+        /// </summary>
+        public static Plane FlyingPlane(ePortType type, float x, float y, float heading)
+        {
+            Plane plane = PlaneManager.Instance.CreatePlane(type, Direction.eDown);
+            GameMap.Instance.AddAirCraft(plane);
+            plane.MoveIntoMap();
+            plane.Position = new CGPoint(x, y);
+            plane.Rotation = plane.NextRot = heading;
+            return plane;
+        }
+
+        /// <summary>
+        /// Takes the planes off the map and holds back new ones for a normal game.
+        /// </summary>
+        public static void ClearSky()
+        {
+            GameMap.Instance.ResetMapPlane();
+            GameModeManager.Instance.NorMgr.PlaneNum = 0;
+            GameModeManager.Instance.NorMgr.AddTime = 1000;
         }
 
         /// <summary>

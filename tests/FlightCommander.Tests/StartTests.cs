@@ -49,10 +49,13 @@ namespace FlightCommander.Tests
             // The highlight shows at the entry while it is pressed.
             Game.Press(Game.MenuTutorial.X, Game.MenuTutorial.Y);
             Assert.True(Game.Pixel(197, 590).R > 100);
-            // Released elsewhere: nothing opens and the highlight goes.
+            // Released elsewhere, or over another entry: nothing opens and the highlight goes.
             Game.Release(400, 300);
             Assert.Empty(menu.Children.OfType<TutorLayer>());
             AssertColor(20, 40, 90, Game.Pixel(197, 590));
+            Game.Press(Game.MenuTutorial.X, Game.MenuTutorial.Y);
+            Game.Release(Game.MenuHighScore.X, Game.MenuHighScore.Y);
+            Assert.Equal(2, menu.Children.Count);
 
             Game.Tap(Game.MenuTutorial);
             Assert.Single(menu.Children.OfType<TutorLayer>());
@@ -70,10 +73,10 @@ namespace FlightCommander.Tests
             Game.Tap(100, 700);
             Assert.Empty(menu.Children.OfType<TutorLayer>());
             AssertColor(20, 40, 90, Game.Pixel(240, 400));
-
-            // The menu answers again.
-            Game.Tap(Game.MenuTutorial);
-            Assert.Single(menu.Children.OfType<TutorLayer>());
+            // The menu takes presses again.
+            Game.Press(Game.MenuHighScore.X, Game.MenuHighScore.Y);
+            Assert.True(Game.Pixel(287, 645).R > 100);
+            Game.Release(400, 300);
         }
 
         [Fact]
