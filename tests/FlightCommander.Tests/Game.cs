@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Drawing;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -118,39 +117,51 @@ namespace FlightCommander.Tests
             for (int i = 0; i < count; i++)
             {
                 Application.DoEvents();
+                frameStart = Environment.TickCount;
                 Director.Instance.MainLoop();
             }
         }
 
+        // Game time one frame of Run and RunUntil advances.
+        const float Step = 0.05f;
+        static int frameStart;
+
         /// <summary>
-        /// Runs frames until this much game time has passed, at the given speed-up.
+        /// A frame that advances the game by Step: the scheduler's time scale turns the frame's
+        /// real time into that step, so a slow frame never makes a plane jump past a waypoint.
         /// </summary>
-        public static void Run(float seconds, float timeScale = 4)
+        static void StepFrame()
         {
-            Scheduler.Instance.TimeScale = timeScale;
-            Stopwatch clock = Stopwatch.StartNew();
-            while (clock.Elapsed.TotalSeconds * timeScale < seconds)
-            {
-                Thread.Sleep(8);
-                Frames(1);
-            }
+            Thread.Sleep(2);
+            Application.DoEvents();
+            int elapsed = Math.Max(1, Environment.TickCount - frameStart);
+            Scheduler.Instance.TimeScale = Step * 1000f / elapsed;
+            frameStart = Environment.TickCount;
+            Director.Instance.MainLoop();
             Scheduler.Instance.TimeScale = 1;
+        }
+
+        /// <summary>
+        /// Runs frames for this much game time.
+        /// </summary>
+        public static void Run(float seconds)
+        {
+            for (float t = 0; t < seconds; t += Step)
+            {
+                StepFrame();
+            }
         }
 
         /// <summary>
         /// Runs frames until the condition holds, failing after this much game time.
         /// </summary>
-        public static void RunUntil(Func<bool> done, float seconds = 20, float timeScale = 4)
+        public static void RunUntil(Func<bool> done, float seconds = 20)
         {
-            Scheduler.Instance.TimeScale = timeScale;
-            Stopwatch clock = Stopwatch.StartNew();
-            while (!done())
+            for (float t = 0; !done(); t += Step)
             {
-                Assert.True(clock.Elapsed.TotalSeconds * timeScale < seconds, "timed out");
-                Thread.Sleep(8);
-                Frames(1);
+                Assert.True(t < seconds, "timed out");
+                StepFrame();
             }
-            Scheduler.Instance.TimeScale = 1;
         }
 
         /// <summary>
@@ -257,17 +268,53 @@ namespace FlightCommander.Tests
         }
 
         /// <summary>
+        /// A plane made by PlaneManager and put on the map as GameModeManager does.
+        /// </summary>
+        public static Plane ArrivingPlane(ePortType type, Direction from)
+        {
+            Plane plane = PlaneManager.Instance.CreatePlane(type, from);
+            GameMap.Instance.AddAirCraft(plane);
+            return plane;
+        }
+
+        /// <summary>
         /// A plane made by PlaneManager and put on the map as an arrival is, already flying at
         /// this place and heading.
         /// </summary>
         public static Plane FlyingPlane(ePortType type, float x, float y, float heading)
         {
-            Plane plane = PlaneManager.Instance.CreatePlane(type, Direction.eDown);
-            GameMap.Instance.AddAirCraft(plane);
+            Plane plane = ArrivingPlane(type, Direction.eDown);
             plane.MoveIntoMap();
             plane.Position = new CGPoint(x, y);
             plane.Rotation = plane.NextRot = heading;
             return plane;
+        }
+
+        /// <summary>
+        /// The map's airport for this kind of plane.
+        /// </summary>
+        public static AirPort Port(ePortType type)
+        {
+            foreach (AirPort port in AirPortManager.Instance.PortList)
+            {
+                if (port.PortType == type) return port;
+            }
+            throw new ArgumentException("no airport for " + type);
+        }
+
+        /// <summary>
+        /// Drags a path from the plane to a point 60 before its airport along the landing
+        /// direction (above it for a helipad), then into the airport's range.
+        /// </summary>
+        public static void DrawToAirport(Plane plane)
+        {
+            AirPort port = Port(plane.PortType);
+            float dx = port.PortDir.X, dy = port.PortDir.Y;
+            if (dx == 0 && dy == 0) dy = -1;
+            PointF start = new PointF(plane.Position.X, plane.Position.Y);
+            Drag(start, start,
+                new PointF(port.PortPos.X - dx * 60, port.PortPos.Y - dy * 60),
+                new PointF(port.PortPos.X - dx * 10, port.PortPos.Y - dy * 10));
         }
 
         /// <summary>
@@ -278,6 +325,16 @@ namespace FlightCommander.Tests
             GameMap.Instance.ResetMapPlane();
             GameModeManager.Instance.NorMgr.PlaneNum = 0;
             GameModeManager.Instance.NorMgr.AddTime = 1000;
+        }
+
+        /// <summary>
+        /// A score above every entry of the table.
+        /// </summary>
+        public static int TopScore(System.Collections.Generic.List<ScoreAndName> table)
+        {
+            int top = 1000;
+            foreach (ScoreAndName score in table) top = Math.Max(top, score.nScore + 1);
+            return top;
         }
 
         /// <summary>

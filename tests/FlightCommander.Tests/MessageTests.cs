@@ -88,7 +88,7 @@ namespace FlightCommander.Tests
         {
             RectangleF name = new RectangleF(325, 35, 130, 30);
             Game.NewGame();
-            Game.GameOver(1000000);
+            Game.GameOver(Game.TopScore(GameEngine.Instance.NormalScoreList));
             Assert.Equal(eRenderState.eInputName, MessageRender.Instance.RenderState);
             Assert.Equal(0, Game.WhiteText(name));
 

@@ -108,6 +108,7 @@ namespace FlightCommander.Tests
             Game.Frames(1);
             Assert.Same(GameLayer.Instance, Game.Layer<GameLayer>());
             Assert.Equal("Resource\\map\\dustMap.jpg", GameSetting.Instance.MapImageFile);
+            Assert.Equal(eGameMode.eAirJamWithTraffic, GameModeManager.Instance.GameMode);
         }
 
         [Fact]
