@@ -115,6 +115,31 @@ namespace FlightCommander.Tests
         }
 
         [Fact]
+        public void SharedTextureIsFreedOnlyByItsLastRelease()
+        {
+            // A name no other code loads, so the test holds every reference.
+            const string file = "Resource\\ui\\MainUI\\rule-test.png";
+            TextureManager textures = TextureManager.Instance;
+            System.IO.File.Copy(textures.BasePath + "Resource\\ui\\MainUI\\boom2.png", textures.BasePath + file, true);
+            int cached = textures.GetNumberOfTex();
+
+            Texture2D first = textures.Load(file);
+            Texture2D second = textures.Load(file);
+            Assert.Same(first, second);
+            // Width and height are the image's, not the power-of-two texture's.
+            Assert.Equal(64, first.Width);
+            Assert.True(first.IsTransparent);
+
+            textures.Release(first);
+            Assert.Equal(cached + 1, textures.GetNumberOfTex());
+            textures.Release(file);
+            Assert.Equal(cached, textures.GetNumberOfTex());
+            Assert.NotSame(first, textures.Load(file));
+            textures.Release(file);
+            System.IO.File.Delete(textures.BasePath + file);
+        }
+
+        [Fact]
         public void NewScoreTakesItsRankAndPushesOutTheFifth()
         {
             GameLevelStruct level = GameEngine.Instance.GameLevelData;
