@@ -397,19 +397,5 @@ namespace FlightCommander.Tests
         {
             return CountPixels(canvas, c => c.R >= 250 && c.G >= 250 && c.B <= 60);
         }
-
-        public static Bitmap Screenshot()
-        {
-            byte[] rgba = new byte[480 * 800 * 4];
-            glReadPixels(0, 0, 480, 800, 0x1908, 0x1401, rgba);
-            Bitmap bitmap = new Bitmap(480, 800);
-            for (int y = 0; y < 800; y++)
-                for (int x = 0; x < 480; x++)
-                {
-                    int i = ((799 - y) * 480 + x) * 4;
-                    bitmap.SetPixel(x, y, Color.FromArgb(rgba[i], rgba[i + 1], rgba[i + 2]));
-                }
-            return bitmap;
-        }
     }
 }
