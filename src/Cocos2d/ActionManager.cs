@@ -171,9 +171,9 @@ namespace Cocos2d
         }
 
         /// <summary>
-        /// Paused targets are skipped entirely. A finished action is removed, and once a target has
-        /// no actions left, its element is dropped. A later AddAction then creates a fresh element
-        /// with a new paused flag.
+        /// Paused targets are skipped entirely. A finished action is stopped and removed, and once a
+        /// target has no actions left, its element is dropped. A later AddAction then creates a
+        /// fresh element with a new paused flag.
         /// </summary>
         private void Tick(float dt)
         {
@@ -191,10 +191,12 @@ namespace Cocos2d
 
                     if( actionElement.actions[j].IsDone() )
                     {
-                        actionElement.actions.RemoveAt(j);
+                        actionElement.actions[j].Stop();
+                        actionElement.actions.RemoveAt(j--);
                         if( actionElement.actions.Count == 0 )
                         {
                             actionElements.Remove(actionElement);
+                            i--;
                         }
                     }
                 }

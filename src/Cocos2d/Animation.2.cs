@@ -48,7 +48,8 @@ namespace Cocos2d
                 timeStep = TimeLeft;
             }
 
-            float percent = timeStep / TimeLeft;
+            // With no time left, Current goes the whole way to Target.
+            float percent = TimeLeft > 0 ? timeStep / TimeLeft : 1;
 
             TimeLeft -= timeStep;
 

@@ -65,26 +65,30 @@ namespace Cocos2d
             return new CGPoint (resX, resY);
         }
 
+        /// <summary>
+        /// The result applies this transform first, then t1.
+        /// </summary>
         public CGAffineTransform Concat(CGAffineTransform t1)
         {
             float newa = a * t1.a + c * t1.b;
             float newb = b * t1.a + d * t1.b;
             float newc = a * t1.c + c * t1.d;
             float newd = b * t1.c + d * t1.d;
-            float newtx = tx + t1.tx;
-            float newty = ty + t1.ty;
+            float newtx = t1.a * tx + t1.b * ty + t1.tx;
+            float newty = t1.c * tx + t1.d * ty + t1.ty;
 
             return new CGAffineTransform(newa, newb, newc, newd, newtx, newty);
         }
 
         public CGAffineTransform Invert()
         {
-            float newa = this.a;
-            float newb = -this.b;
-            float newc = -this.c;
-            float newd = this.d;
-            float newtx = -this.tx;
-            float newty = -this.ty;
+            float det = this.a * this.d - this.b * this.c;
+            float newa = this.d / det;
+            float newb = -this.b / det;
+            float newc = -this.c / det;
+            float newd = this.a / det;
+            float newtx = -(newa * this.tx + newb * this.ty);
+            float newty = -(newc * this.tx + newd * this.ty);
 
             return new CGAffineTransform(newa, newb, newc, newd, newtx, newty);
         }

@@ -202,6 +202,7 @@ namespace Cocos2d
                     // not see it.
                     return EventHandleValue.EventHandled;
                 }
+                selectedItem = null;
             }
             return EventHandleValue.EventIgnore;
         }

@@ -135,6 +135,7 @@ namespace Cocos2d
                 if (this.anchorPoint != value)
                 {
                     this.anchorPoint = value;
+                    this.isTransformDirty = true;
                     this.TransformAnchor = new CGPoint(this.ContentSize.Width * this.anchorPoint.X, this.ContentSize.Height * this.anchorPoint.Y);
                 }
             }
@@ -150,6 +151,7 @@ namespace Cocos2d
             set
             {
                 this.contentSize = value;
+                this.isTransformDirty = true;
                 this.TransformAnchor = new CGPoint(this.contentSize.Width * this.AnchorPoint.X, this.contentSize.Height * this.AnchorPoint.Y);
             }
         }
@@ -328,15 +330,15 @@ namespace Cocos2d
                     this.transform = CGAffineTransform.Translate(this.TransformAnchor.X, this.TransformAnchor.Y);
                 }
 
-                this.transform = this.transform.Concat(CGAffineTransform.Translate(this.Position.X, this.Position.Y));
+                this.transform = CGAffineTransform.Translate(this.Position.X, this.Position.Y).Concat(this.transform);
 
                 if (bRot)
                 {
-                    this.transform = this.transform.Concat(CGAffineTransform.Rotate(this.Rotation));
+                    this.transform = CGAffineTransform.Rotate(this.Rotation / 180 * (float)Math.PI).Concat(this.transform);
                 }
 
-                this.transform = this.transform.Concat(CGAffineTransform.Scale(this.ScaleX, this.ScaleY));
-                this.transform = this.transform.Concat(CGAffineTransform.Translate(-this.TransformAnchor.X, -this.TransformAnchor.Y));
+                this.transform = CGAffineTransform.Scale(this.ScaleX, this.ScaleY).Concat(this.transform);
+                this.transform = CGAffineTransform.Translate(-this.TransformAnchor.X, -this.TransformAnchor.Y).Concat(this.transform);
 
                 this.isTransformDirty = false;
             }

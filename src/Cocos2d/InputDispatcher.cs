@@ -74,6 +74,8 @@ namespace Cocos2d
 
         void OnMouseDown(object sender, MouseEventArgs e)
         {
+            if (!MouseEnabled) return;
+
             // Lowest priority value is asked first, and the first one to return EventHandled stops
             // dispatch. The count is read on each pass, so handlers may remove themselves.
             for (int i = 0; i < inputHandlers.Count; i++)
@@ -87,6 +89,8 @@ namespace Cocos2d
 
         void OnMouseUp(object sender, MouseEventArgs e)
         {
+            if (!MouseEnabled) return;
+
             for (int i = 0; i < inputHandlers.Count; i++)
             {
                 if (inputHandlers[i].OnMouseUp(e) == EventHandleValue.EventHandled)
@@ -98,6 +102,8 @@ namespace Cocos2d
 
         void OnMouseMove(object sender, MouseEventArgs e)
         {
+            if (!MouseEnabled) return;
+
             for (int i = 0; i < inputHandlers.Count; i++)
             {
                 if (inputHandlers[i].OnMouseMove(e) == EventHandleValue.EventHandled)

@@ -55,8 +55,8 @@ namespace Cocos2d
                     gl.VertexPointer(3, gl.FLOAT, sizeof(ccV3F_C4F_T2F), (IntPtr)pquad);
                     // Vertices are interleaved: position, then colour, then texture coordinate,
                     // with a stride of one full vertex.
-                    gl.ColorPointer(4, gl.FLOAT, sizeof(ccV3F_C4F_T2F), (IntPtr)((int)pquad + sizeof(ccVertex3F)));
-                    gl.TexCoordPointer(2, gl.FLOAT, sizeof(ccV3F_C4F_T2F), (IntPtr)((int)pquad + sizeof(ccVertex3F) + sizeof(ccColor4F)));
+                    gl.ColorPointer(4, gl.FLOAT, sizeof(ccV3F_C4F_T2F), (IntPtr)((byte*)pquad + sizeof(ccVertex3F)));
+                    gl.TexCoordPointer(2, gl.FLOAT, sizeof(ccV3F_C4F_T2F), (IntPtr)((byte*)pquad + sizeof(ccVertex3F) + sizeof(ccColor4F)));
 
                     // Six indices per quad, because duplicated first and last indices add
                     // degenerate triangles that join separate quads into one strip.
