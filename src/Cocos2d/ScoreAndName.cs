@@ -33,18 +33,18 @@ namespace Cocos2d
         }
 
         /// <summary>
-        /// Higher scores sort first. A tie returns 1, never 0. obj must be a ScoreAndName; null
-        /// throws on the score access.
+        /// Higher scores sort first, and a tie returns 0. obj must be a ScoreAndName; null throws
+        /// on the score access.
         /// </summary>
         public int CompareTo(object obj)
         {
             int flag = 0;
             ScoreAndName info = (ScoreAndName)obj;
-            if (this.nScore <= info.nScore)
+            if (this.nScore < info.nScore)
             {
                 flag = 1;
             }
-            else
+            else if (this.nScore > info.nScore)
             {
                 flag = -1;
             }

@@ -9,9 +9,10 @@ namespace Cocos2d
     class Sprite:TextureNode,CocosNodeFrames
     {
         Dictionary<string, CocosAnimation> animations;
+        Texture2D fileTexture;
         public Sprite(Texture2D texture):base(texture)
         {
-            
+            fileTexture = texture;
         }
 
         public static Sprite SpriteWithFile(string imageFile)
@@ -73,10 +74,10 @@ namespace Cocos2d
         public override void OnExit()
         {
             base.OnExit();
-            // Releases only the texture shown now; frames swapped in through animations are not
-            // released here.
-            if(Texture!=null)
-                TextureManager.Instance.Release(Texture); 
+            // Releases the texture the sprite was made with; frames swapped in through animations
+            // are not released here.
+            if(fileTexture!=null)
+                TextureManager.Instance.Release(fileTexture); 
 
         }
 

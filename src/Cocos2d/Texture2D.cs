@@ -202,7 +202,7 @@ namespace Cocos2d
         private static Texture2D LoadFile(string fileName, bool isTransparent)
         {
             
-            using (FileStream fs = new FileStream(fileName, FileMode.Open))
+            using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
             {
              
                 BitmapLoadData loadData = BeginLoadBitmap(fs, isTransparent);

@@ -136,6 +136,17 @@ namespace FlightCommander.Tests
             Assert.Equal(cached, textures.GetNumberOfTex());
             Assert.NotSame(first, textures.Load(file));
             textures.Release(file);
+
+            // A sprite releases the texture it was made with, whatever frame it shows at its exit.
+            Texture2D frame = textures.Load("Resource\\ui\\MainUI\\boom1.png");
+            cached = textures.GetNumberOfTex();
+            Sprite sprite = Sprite.SpriteWithFile(file);
+            sprite.DisplayFrame = frame;
+            sprite.OnExit();
+            Assert.Equal(cached, textures.GetNumberOfTex());
+            Assert.Same(frame, textures.Load("Resource\\ui\\MainUI\\boom1.png"));
+            textures.Release(frame);
+            textures.Release(frame);
             System.IO.File.Delete(textures.BasePath + file);
         }
 
@@ -158,6 +169,12 @@ namespace FlightCommander.Tests
                 Assert.Equal(2, rank);
                 Assert.Equal(new[] { 50, 40, 35, 30, 20 }, table.ConvertAll(s => s.nScore));
                 Assert.Equal("dustMap", table[2].sMap);
+
+                // An equal score does not pass the one already there.
+                table.RemoveRange(1, 4);
+                GameEngine.Instance.GameLevelData.gameScore = 50;
+                Assert.Equal(1, GameEngine.Instance.AddTopScore("TIE", table));
+                Assert.Equal("P50", table[0].sName);
             }
             finally
             {
