@@ -1,9 +1,9 @@
 /*
  * Stand-in for coredll, the Windows CE system library, with the calls FlightCommander makes:
  * GetDC gives the X display that EGL opens its window surfaces on, and SelectObject,
- * GetCharWidth32 and GetTextMetrics measure a font for OpenGLFont. On Mono, Graphics.GetHdc
- * hands out libgdiplus's graphics and Font.ToHfont its font, so the measuring is done by
- * libgdiplus through the few functions declared below.
+ * GetCharWidth32, GetTextMetrics and DeleteObject measure a font for OpenGLFont and let it go.
+ * On Mono, Graphics.GetHdc hands out libgdiplus's graphics and Font.ToHfont its font, so the
+ * measuring is done by libgdiplus through the few functions declared below.
  */
 #include <math.h>
 #include <stdint.h>
@@ -59,6 +59,13 @@ void *SelectObject(void *hdc, void *obj)
     selectedDc = hdc;
     selectedFont = obj;
     return previous;
+}
+
+/* Frees a font handle that is no longer selected. On Mono, Font.ToHfont hands out the Font's own
+ * libgdiplus font, which the Font frees itself, so there is nothing more to free here. */
+int DeleteObject(void *obj)
+{
+    return obj != NULL && obj != selectedFont;
 }
 
 /* Advance width in pixels of each code from first to last, in the font selected into hdc. */

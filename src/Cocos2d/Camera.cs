@@ -51,6 +51,8 @@ namespace Cocos2d
             centerX = x;
             centerY = y;
             centerZ = z;
+
+            Dirty = true;
         }
 
         public void SetUp(float x, float y, float z)
@@ -58,6 +60,8 @@ namespace Cocos2d
             upX = x;
             upY = y;
             upZ = z;
+
+            Dirty = true;
         }
     }
 }

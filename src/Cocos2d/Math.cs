@@ -90,9 +90,8 @@ namespace Cocos2d
 					return GetInt32(offset);
 				if (t.BaseType == typeof(System.Int16) || t == typeof(System.Int16)) 
 					return GetInt16(offset);
-				// UInt32 is read through GetInt32, so the boxed value is an Int32.
 				if (t.BaseType == typeof(System.UInt32) || t == typeof(System.UInt32)) 
-					return GetInt32(offset);
+					return GetUInt32(offset);
 				if (t.BaseType == typeof(System.UInt16) || t == typeof(System.UInt16)) 
 					return GetUInt16(offset);
 				if (t.BaseType == typeof(System.Byte) || t == typeof(System.Byte)) 
@@ -141,7 +140,7 @@ namespace Cocos2d
 			// dmSize must hold the structure size for the native call.
 			dmSize = (UInt16)Data.Length;
 		}
-		public string dmDeviceName { get { return GetStringUni(0, 64); } set { SetStringUni(value, 0, 64); } }
+		public string dmDeviceName { get { return GetStringUni(0, 64); } set { SetStringUni(value, 0, 32); } }
 		public UInt16 dmSpecVersion { get { return GetUInt16(0 + 64); } set { SetUInt16(0 + 64, value); } }
 		public UInt16 dmDriverVersion { get { return GetUInt16(2 + 64); } set { SetUInt16(2 + 64, value); } }
 		public UInt16 dmSize { get { return GetUInt16(4 + 64); } set { SetUInt16(4 + 64, value); } }
@@ -161,7 +160,7 @@ namespace Cocos2d
 		public Int16 dmYResolution { get { return GetInt16(32 + 64); } set { SetInt16(32 + 64, value); } }
 		public Int16 dmTTOption { get { return GetInt16(34 + 64); } set { SetInt16(34 + 64, value); } }
 		public Int16 dmCollate { get { return GetInt16(36 + 64); } set { SetInt16(36 + 64, value); } }
-		public string dmFormName { get { return GetStringUni(38 + 64, 64); } set { SetStringUni(value, 38 + 64, 64); } }
+		public string dmFormName { get { return GetStringUni(38 + 64, 64); } set { SetStringUni(value, 38 + 64, 32); } }
 		public UInt16 dmLogPixels { get { return GetUInt16(102 + 64); } set { SetUInt16(102 + 64, value); } }
 		public UInt32 dmBitsPerPel { get { return GetUInt32(104 + 64); } set { SetUInt32(104 + 64, value); } }
 		public UInt32 dmPelsWidth { get { return GetUInt32(108 + 64); } set { SetUInt32(108 + 64, value); } }

@@ -42,6 +42,9 @@ namespace Cocos2d
         [DllImport("coredll")]
         static extern bool GetTextMetrics(IntPtr hdc, 
             ref tagTEXTMETRIC lptm);
+
+        [DllImport("coredll")]
+        static extern bool DeleteObject(IntPtr obj);
         static readonly SolidBrush myWhiteBrush = new SolidBrush(Color.White);
 
         static OpenGLFont()
@@ -61,7 +64,7 @@ namespace Cocos2d
         {
             IntPtr hdc = myTempGraphics.GetHdc();
             IntPtr hfont = font.ToHfont();
-            SelectObject(hdc, hfont);
+            IntPtr oldFont = SelectObject(hdc, hfont);
 
             // Widths for codes 0 to 255 fill the whole array, so any character code can be used as
             // an index.
@@ -74,7 +77,9 @@ namespace Cocos2d
             GetTextMetrics(hdc, ref tm);
             myLeadingSpace = tm.tmInternalLeading;
             myTrailingSpace = tm.tmExternalLeading;
+            SelectObject(hdc, oldFont);
             myTempGraphics.ReleaseHdc(hdc);
+            DeleteObject(hfont);
 
             int totalWidth = 0;
 

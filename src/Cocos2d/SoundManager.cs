@@ -114,6 +114,7 @@ namespace Cocos2d
                 {
                     throw new NativeException("Unable to close handle");
                 }
+                sndHandle = IntPtr.Zero;
             }
             // Paths are relative to TextureManager's BasePath.
             soundName = TextureManager.Instance.BasePath + soundName;

@@ -15,7 +15,7 @@ namespace Cocos2d
 		public static void Perspective(float fovy, float aspect, float zNear, float zFar)
 		{
 			float top, bottom;
-			float x = zNear * (float)System.Math.Tan(fovy * 3.1415963f / 360.0);
+			float x = zNear * (float)System.Math.Tan(fovy * 3.14159265f / 360.0);
 
 			bottom = -x;
 			top = x;
