@@ -113,8 +113,12 @@ namespace FlightCommander
 									writer.Write(plane.ArrivalTime);
 								}
 								break;
-							// Any state other than landing or arriving stores the path only when
-							// it leads to an airport; half-drawn paths are not kept.
+							case ePlaneState.eCrashed:
+								{
+								}
+								break;
+							// Any state other than landing, crashed or arriving stores the path
+							// only when it leads to an airport; half-drawn paths are not kept.
 							default:
 								{
 									writer.Write(plane.IsPathToAirPort);

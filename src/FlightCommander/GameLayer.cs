@@ -131,7 +131,7 @@ namespace FlightCommander
             gameSpeedMenu = ClickMenu.InitWithClickItems(SpeedButton);
             // Placed near the top of the window, 60 points below its height.
             gameSpeedMenu.Position = new CGPoint(-5, Director.Instance.WindowSize.Height - 60);
-            gamePauseMenu.Alignment = MenuAlignment.Horizontal;
+            gameSpeedMenu.Alignment = MenuAlignment.Horizontal;
             AddChild(gameSpeedMenu);
         }
 

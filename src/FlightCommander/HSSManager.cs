@@ -50,6 +50,11 @@ namespace FlightCommander
 
                 sounds.Add(soundtemp[i]);
             }
+
+            // MusicId.Background is the first of the music tracks that StartLayer numbers from 1.
+            Music music = new Music();
+            music.load(Cocos2d.TextureManager.Instance.BasePath + "Resource\\Sounds\\1.wma");
+            musics.Add(music);
         }
 
         public void Dispose()

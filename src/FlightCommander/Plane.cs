@@ -570,18 +570,18 @@ namespace FlightCommander
         // 地边上下 左右反弹
         protected virtual void RotateOnSideHeight()
         {
-            float rotDis = 2 * (90 - Rotation);
+            float rotDis = 2 * (90 - NextRot);
             NextRot += rotDis;
             fRotTime = 0.2f;
         }
 
         /// <summary>
-        /// Mirrors off a left or right edge. For example, Rotation 30 gives NextRot -30: dx flips
-        /// sign and dy is unchanged.
+        /// Mirrors off a left or right edge. For example, NextRot 30 becomes -30: dx flips sign
+        /// and dy is unchanged.
         /// </summary>
         protected virtual void RotateOnSideWidth()
         {
-            float rotDis = 2 * (Rotation);
+            float rotDis = 2 * (NextRot);
             NextRot -= rotDis;
             fRotTime = 0.2f;
         }

@@ -29,12 +29,16 @@ namespace FlightCommander
 
 		public void ReLoadTex()
 		{
-			// Only the background is detached; mySelected is added again on every call, so each
-			// reload leaves another copy.
+			// The old sprites are detached before new ones are added.
 			if(myBackBmp!=null)
 			{
 				myBackBmp.Parent=null;
 				Children.Remove(myBackBmp);
+			}
+			if(mySelected!=null)
+			{
+				mySelected.Parent=null;
+				Children.Remove(mySelected);
 			}
 
 			myBackBmp = Sprite.SpriteWithFile("Resource\\ui\\StartLayer\\highscore.jpg");

@@ -1,12 +1,7 @@
-// Stand-in for hssNET's Music (see Speaker.cs): nothing the game calls loads one.
-using System;
-
+// Stand-in for hssNET's Music (see Speaker.cs): loads and checks a file as a Sound does.
 namespace hssNET
 {
-    public class Music : IDisposable
+    public class Music : Sound
     {
-        public void Dispose()
-        {
-        }
     }
 }

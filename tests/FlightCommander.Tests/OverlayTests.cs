@@ -59,11 +59,19 @@ namespace FlightCommander.Tests
             File.Delete(GameEngine.GameSaveFile);
             Game.NewGame(lives: 3);
             Game.ClearSky();
+            // Two planes that collide come first, so the game is saved with them crashed.
+            Plane crashing = Game.FlyingPlane(ePortType.eLand, 400, 250, 180);
+            Game.FlyingPlane(ePortType.eWater, 400, 420, 0);
             Game.FlyingPlane(ePortType.eWater, 100, 300, 90);
             Game.FlyingPlane(ePortType.eRound, 300, 500, 0);
             GameEngine.Instance.GameLevelData.gameScore = 7;
-            Game.Tap(Game.PauseButton);
-            string[] planes = GameMap.Instance.PlaneList.Select(p => p.PortType + " " + p.Position.X + " " + p.Position.Y).ToArray();
+            Game.RunUntil(() => crashing.PlaneState == ePlaneState.eCrashed, 5);
+            // Pressed and released before the next frame, which would take the crashed planes off.
+            Game.Form.Mouse(System.Windows.Forms.MouseButtons.Left, "down", 43, 800 - 44);
+            Game.Form.Mouse(System.Windows.Forms.MouseButtons.Left, "up", 43, 800 - 44);
+            Game.Frames(1);
+            string[] planes = GameMap.Instance.PlaneList.Select(p => p.PortType + " " + p.PlaneState + " " + p.Position.X + " " + p.Position.Y).ToArray();
+            Assert.Equal(4, planes.Length);
             Game.Tap(Game.OverlaySecond);
             Game.Frames(1);
             Assert.True(File.Exists(GameEngine.GameSaveFile));
@@ -73,9 +81,9 @@ namespace FlightCommander.Tests
             Game.Tap(Game.MenuResume);
             Game.Frames(1);
             Assert.Same(GameLayer.Instance, Game.Layer<GameLayer>());
-            Assert.Equal(planes, GameMap.Instance.PlaneList.Select(p => p.PortType + " " + p.Position.X + " " + p.Position.Y).ToArray());
+            Assert.Equal(planes, GameMap.Instance.PlaneList.Select(p => p.PortType + " " + p.PlaneState + " " + p.Position.X + " " + p.Position.Y).ToArray());
             Assert.Equal(7, GameEngine.Instance.GameLevelData.gameScore);
-            Assert.Equal(3, GameEngine.Instance.GameLevelData.gameLife);
+            Assert.Equal(2, GameEngine.Instance.GameLevelData.gameLife);
             Assert.True(GameEngine.Instance.IsPauseGame);
 
             Game.Tap(Game.OverlayFirst);

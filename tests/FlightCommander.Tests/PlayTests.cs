@@ -379,6 +379,9 @@ namespace FlightCommander.Tests
             sounds.Play(SoundId.Warning);
             Assert.True(Game.Playing("warn.wav"));
 
+            // The music plays by its id.
+            sounds.Play(MusicId.Background);
+
             // A collision cuts off what plays and sounds alone.
             sounds.Play(SoundId.PlaneLanded);
             sounds.Play(SoundId.Collision);
