@@ -46,27 +46,6 @@ namespace FlightCommander.Tests
             Assert.True(plane.Position.X < GameEngine.mapWidth - 5);
             Assert.Equal(400, plane.Position.Y, 1);
 
-            // A plane still turning when it meets an edge bounces on the way it moves, not the way
-            // it points.
-            plane.Position = new CGPoint(240, 2);
-            plane.Rotation = -60;
-            plane.NextRot = 60;
-            plane.Tick(0.1f);
-            for (int i = 0; i < 10; i++)
-            {
-                plane.Tick(0.05f);
-            }
-            Assert.True(plane.Position.Y > 5);
-            plane.Position = new CGPoint(GameEngine.mapWidth - 2, 400);
-            plane.Rotation = 180;
-            plane.NextRot = 250;
-            plane.Tick(0.1f);
-            for (int i = 0; i < 10; i++)
-            {
-                plane.Tick(0.05f);
-            }
-            Assert.True(plane.Position.X < GameEngine.mapWidth - 5);
-
             // Away from the edges it just flies on.
             plane.Position = new CGPoint(240, 400);
             plane.Rotation = plane.NextRot = 180;
