@@ -67,8 +67,8 @@ namespace FlightCommander.Tests
             GameEngine.Instance.GameLevelData.gameScore = 7;
             Game.RunUntil(() => crashing.PlaneState == ePlaneState.eCrashed, 5);
             // Pressed and released before the next frame, which would take the crashed planes off.
-            Game.Form.Mouse(System.Windows.Forms.MouseButtons.Left, "down", 43, 800 - 44);
-            Game.Form.Mouse(System.Windows.Forms.MouseButtons.Left, "up", 43, 800 - 44);
+            Game.Form.Mouse(System.Windows.Forms.MouseButtons.Left, "down", (int)Game.PauseButton.X, 800 - (int)Game.PauseButton.Y);
+            Game.Form.Mouse(System.Windows.Forms.MouseButtons.Left, "up", (int)Game.PauseButton.X, 800 - (int)Game.PauseButton.Y);
             Game.Frames(1);
             string[] planes = GameMap.Instance.PlaneList.Select(p => p.PortType + " " + p.PlaneState + " " + p.Position.X + " " + p.Position.Y).ToArray();
             Assert.Equal(4, planes.Length);
